@@ -148,17 +148,17 @@ namespace DevelopTool
                 if (s1.Length == 12)
                 {
                     macIndex = i;
-                    checkFlag += 1u << i;
+                    checkFlag += 1u << 0;
                 }
                 else if (s1.Length == 32)
                 {
                     psectIndex = i;
-                    checkFlag += 1u << i;
+                    checkFlag += 1u << 1;
                 }
                 else
                 {
                     pidIndex = i;
-                    checkFlag += 1u << i;
+                    checkFlag += 1u << 2;
                 }
             }
             if(checkFlag!=0x7)
@@ -208,9 +208,8 @@ namespace DevelopTool
                 }
             }                            
            
-            // This is a count of rows after the first data row. For example, LastRowNum 11 gives
-            // 9.
-            totalTrituple = sheet.LastRowNum - startRowIndx;
+            // This is the number of data rows. For example, LastRowNum 11 gives 10.
+            totalTrituple = sheet.LastRowNum - startRowIndx + 1;
             // Advances past the last used row. When no row is marked, this moves from -1 to 0.
             currTrituple++;
             return ret;
@@ -233,7 +232,7 @@ namespace DevelopTool
         }
 
         /// <summary>
-        /// Returns null once every row has been consumed. Otherwise it builds the 58-byte record
+        /// Returns null once every row has been consumed. Otherwise it builds the 44-byte record
         /// for the current row without advancing.
         /// </summary>
         public byte[] getCurrTritupleValue(byte val)
@@ -278,7 +277,7 @@ namespace DevelopTool
             Array.Copy(ret, hashVal, 16);
 
             // The layout is 4 bytes of id, 6 of mac, 16 of secret (given 12 and 32 hex digits), 16
-            // of hash, 1 of type and 1 of checksum, for 58 bytes in total.
+            // of hash, 1 of type and 1 of checksum, for 44 bytes in total.
             byte[] resultVal = new byte[info.Length + mac.Length + psect.Length + hashVal.Length + productTypeLen + crcCheckLen];
             Array.Copy(info, 0, resultVal, 0, info.Length);
             Array.Copy(mac, 0, resultVal, info.Length, mac.Length);
@@ -587,7 +586,7 @@ namespace DevelopTool
                 StringBuilder outInfor = new StringBuilder();
                 foreach (Byte val1 in (byte[])obj)
                 {
-                    // Lowercase two-digit hex per byte, so a 58-byte record becomes 116
+                    // Lowercase two-digit hex per byte, so a 44-byte record becomes 88
                     // characters.
                     outInfor.AppendFormat("{0:x2}", val1);
                 }
