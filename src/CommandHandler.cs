@@ -97,6 +97,7 @@ namespace DevelopTool
                 lowApi.bcWriteFlash(startAdd, length, ref bFileBuf[offset]);
                 offset += length;
             }
+            lowApi.bcUsbClose();
             Console.WriteLine("FLASH烧写完成");
             return true;
 

@@ -98,7 +98,11 @@ namespace DevelopTool
             lowApi.bcWriteFlash(recordAddr, record.Length, ref record[0]);
             lowApi.bcUsbClose();
 
-            excelHandle.saveCurrTritupleValue();
+            if (excelHandle.saveCurrTritupleValue() != 0)
+            {
+                lblStatus.Text = "EXCEL SAVE FAILED";
+                return;
+            }
             lblStatus.Text = "BURN OK";
             showCurrTrituple();
         }

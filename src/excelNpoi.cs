@@ -94,43 +94,56 @@ namespace DevelopTool
             string fileExt = Path.GetExtension(filePath);
             try
             {
-                FileStream fs = File.OpenRead(filePath);                
-
-                if (fileExt.Equals(".xls"))
+                using (FileStream fs = File.OpenRead(filePath))
                 {
-                    //把xls文件读入workbook变量里，之后就可以关闭了
-                    ewk = new HSSFWorkbook(fs);
+                    if (fileExt.Equals(".xls", StringComparison.OrdinalIgnoreCase))
+                    {
+                        //把xls文件读入workbook变量里，之后就可以关闭了
+                        ewk = new HSSFWorkbook(fs);
+                    }
+                    else
+                    {
+                        //把xlsx文件读入workbook变量里，之后就可以关闭了
+                        ewk = new XSSFWorkbook(fs);
+                    }
                 }
-                else
-                {
-                    //把xlsx文件读入workbook变量里，之后就可以关闭了
-                    ewk = new XSSFWorkbook(fs);
-                }
-                fs.Close();                
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                ewk = null;
             }
 
-            // The path is kept even if loading failed, so saveCurrTritupleValue writes back to the
-            // same file.
+            // The path is kept even if loading failed; ewk is then null, so nothing is written
+            // back to it.
             triFilePath = filePath;
 
         }
 
-        public void writeExcel(string filePath)
+        /// <summary>
+        /// Returns 0 once the file is written, otherwise -1. The workbook is written to memory
+        /// first, and the file is truncated only once it is open, so a workbook that can't be
+        /// written, or a file that can't be opened, stays as it was.
+        /// </summary>
+        public int writeExcel(string filePath)
         {
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.Create);
-                ewk.Write(fs);
-                fs.Close();
+                MemoryStream ms = new MemoryStream();
+                ewk.Write(ms);
+                byte[] buf = ms.ToArray();
+                using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate))
+                {
+                    fs.SetLength(0);
+                    fs.Write(buf, 0, buf.Length);
+                }
             }
             catch (Exception ex)
             {
                 Debug.WriteLine(ex.Message);
+                return (-1);
             }
+            return (0);
         }
 
         /// <summary>
@@ -219,12 +232,15 @@ namespace DevelopTool
         {
             ISheet sheet = ewk.GetSheetAt(0);
             // Marks the current row used and writes the whole workbook back, then advances. The
-            // row must already exist.
+            // row must already exist. If the write fails it returns -1 and stays on the row.
             IRow row= sheet.GetRow(startRowIndx+currTrituple);
             ICell cell = row.CreateCell(CellEndIndex);            
             SetCellValue(cell,used); 
             
-            writeExcel(triFilePath);
+            if (writeExcel(triFilePath) != 0)
+            {
+                return (-1);
+            }
 
             //保存成功后，直接切换到下一组
             currTrituple += 1;
@@ -310,19 +326,19 @@ namespace DevelopTool
 
             try
             {
-                FileStream fs = File.OpenRead(filePath);
-
-                if (fileExt.Equals(".xls"))
+                using (FileStream fs = File.OpenRead(filePath))
                 {
-                    //把xls文件读入workbook变量里，之后就可以关闭了
-                    workbook = new HSSFWorkbook(fs);
+                    if (fileExt.Equals(".xls", StringComparison.OrdinalIgnoreCase))
+                    {
+                        //把xls文件读入workbook变量里，之后就可以关闭了
+                        workbook = new HSSFWorkbook(fs);
+                    }
+                    else
+                    {
+                        //把xlsx文件读入workbook变量里，之后就可以关闭了
+                        workbook = new XSSFWorkbook(fs);
+                    }
                 }
-                else
-                {
-                    //把xlsx文件读入workbook变量里，之后就可以关闭了
-                    workbook = new XSSFWorkbook(fs);
-                }
-                fs.Close();
 
 
                 //获取sheet
@@ -396,8 +412,8 @@ namespace DevelopTool
         }
 
         /// <summary>
-        /// Dispatches on the exact runtime type. A null obj throws, and types not listed are
-        /// written as their ToString text.
+        /// Dispatches on the exact runtime type, and on the interface for rich text. A null obj
+        /// throws, and types not listed are written as their ToString text.
         /// </summary>
         public static void SetCellValue(ICell cell, Object obj)
         {
@@ -410,7 +426,7 @@ namespace DevelopTool
             {
                 cell.SetCellValue((double)obj);
             }
-            else if (obj.GetType() == typeof(IRichTextString))
+            else if (obj is IRichTextString)
             {
                 cell.SetCellValue((IRichTextString)obj);
             }
@@ -441,7 +457,7 @@ namespace DevelopTool
             IWorkbook workbook;
             string fileExt = Path.GetExtension(filePath);
 
-            if (fileExt.Equals(".xls"))
+            if (fileExt.Equals(".xls", StringComparison.OrdinalIgnoreCase))
             {
                 workbook = new HSSFWorkbook();
             }
@@ -527,9 +543,10 @@ namespace DevelopTool
             // Write the stream data of workbook to the file
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.Create);
-                workbook.Write(fs);
-                fs.Close();
+                using (FileStream fs = new FileStream(filePath, FileMode.Create))
+                {
+                    workbook.Write(fs);
+                }
             }
             catch (Exception ex)
             {
@@ -600,9 +617,10 @@ namespace DevelopTool
             // Write the stream data of workbook to the file
             try
             {
-                FileStream fs =new FileStream(filePath,FileMode.Create);
-                newWk.Write(fs);
-                fs.Close();
+                using (FileStream fs =new FileStream(filePath,FileMode.Create))
+                {
+                    newWk.Write(fs);
+                }
             }
             catch (Exception)
             {

@@ -32,7 +32,7 @@ int bcUsbSyncTest(void) { return flash == NULL; }
 void bcUsbSync(void) {}
 void bcCpubReset(void) {}
 
-/* Every erase and write reaches the file at once: the caller may never close the device. */
+/* Every erase and write reaches the file at once, before the caller closes the device. */
 void bcWriteFlash(unsigned int addr, int len, const unsigned char *buf)
 {
     fseek(flash, addr, SEEK_SET);

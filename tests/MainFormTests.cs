@@ -33,6 +33,14 @@ namespace DevelopTool.Tests
                 Assert.Equal(3, Books.Read(book).GetRow(2).LastCellNum);
 
                 Environment.SetEnvironmentVariable("LOWAPI_FLASH", flash);
+                using (File.Open(book, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    form.burnTrituple();
+                    Assert.Equal("EXCEL SAVE FAILED", form.lblStatus.Text);
+                    Assert.Equal("0/2", form.lblProgress.Text);
+                }
+                Assert.Equal(3, Books.Read(book).GetRow(2).LastCellNum);
+
                 form.burnTrituple();
                 byte[] written = File.ReadAllBytes(flash).Skip(0x7F000).ToArray();
                 Assert.Equal(Books.Record(3854, mac1, secret1, 7), written.Take(44));
@@ -87,6 +95,12 @@ namespace DevelopTool.Tests
                 Assert.Equal("EXCEL OPEN FAILED", form.lblStatus.Text);
                 Assert.False(form.btnExport.Enabled);
             }
+
+            // A failed load after a good one leaves no workbook to save under the new path.
+            excelNpoi excel = new excelNpoi();
+            excel.readExcel(Books.Write(".xlsx", rows));
+            excel.readExcel(noBook);
+            Assert.Equal(-1, excel.readTritupleValue());
         }
 
         [Fact]
