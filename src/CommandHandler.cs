@@ -26,7 +26,7 @@ namespace DevelopTool
             return false;
         }
 
-        static bool do_upgrade(string filt_path)
+        static bool do_upgrade(string file_path)
         {
             int iret;
 
@@ -61,7 +61,7 @@ namespace DevelopTool
 
             // Each line of the file holds one byte as hex text, so the image size equals the line
             // count.
-            string[] sLines = System.IO.File.ReadAllLines(filt_path);
+            string[] sLines = System.IO.File.ReadAllLines(file_path);
             byte[] bFileBuf = new byte[sLines.Length];
 
             int sectorCount;

@@ -80,7 +80,7 @@ namespace DevelopTool
             currTrituple = -1;
         }
 
-        public static void excelNopiTest()
+        public static void excelNpoiTest()
         {
             excelNpoi excelHandle=new excelNpoi();            
 
@@ -608,10 +608,10 @@ namespace DevelopTool
                     outInfor.AppendFormat("{0:x2}", val1);
                 }
 
-                String rrdd = outInfor.ToString();
-                Console.WriteLine(rrdd);
+                String hexRecord = outInfor.ToString();
+                Console.WriteLine(hexRecord);
 
-                cell.SetCellValue(rrdd);
+                cell.SetCellValue(hexRecord);
 
             }
             // Write the stream data of workbook to the file

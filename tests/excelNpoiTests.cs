@@ -23,7 +23,7 @@ namespace DevelopTool.Tests
         }
 
         [Fact]
-        public void excelNopiTest_rewrites_the_workbook_under_TriTuple()
+        public void excelNpoiTest_rewrites_the_workbook_under_TriTuple()
         {
             string top = Books.Temp("");
             string run = Path.Combine(top, "bin", "Debug", "net48");
@@ -36,7 +36,7 @@ namespace DevelopTool.Tests
             Environment.CurrentDirectory = run;
             try
             {
-                excelNpoi.excelNopiTest();
+                excelNpoi.excelNpoiTest();
             }
             finally
             {
