@@ -64,7 +64,6 @@ namespace DevelopTool
             string[] sLines = System.IO.File.ReadAllLines(file_path);
             byte[] bFileBuf = new byte[sLines.Length];
 
-            int sectorCount;
             uint startAdd;
             int offset;
             int length;
@@ -73,11 +72,9 @@ namespace DevelopTool
             for (i=0; i< sLines.Length; i++)
                 bFileBuf[i]=Convert.ToByte(sLines[i],16);                               
             
-            sectorCount = sLines.Length / 4096;
-
             // Erase in 4096-byte sectors, rounding up to cover a partial last sector. For example,
             // 5000 lines erase addresses 0 and 4096.
-            for (startAdd=0; (long)startAdd<sLines.Length; startAdd+=4096)
+            for (startAdd=0; startAdd<sLines.Length; startAdd+=4096)
             {
                 lowApi.bcEraseFlash(startAdd);
             }
@@ -85,7 +82,7 @@ namespace DevelopTool
 
             offset = 0;
             length = 0;
-            for(startAdd=0;(long)startAdd<bFileBuf.Length; startAdd+=4096)
+            for(startAdd=0;startAdd<bFileBuf.Length; startAdd+=4096)
             {
                 // Each chunk is a full 4096 bytes except the tail. For example, 5000 bytes write
                 // 4096 at 0, then 904 at 4096.

@@ -215,7 +215,7 @@ namespace DevelopTool
                     for (int i = 0; i < 3; i++)
                     {
                         string s1 = (row.GetCell(i)).ToString();
-                        Console.Write(s1.ToString() + " ");
+                        Console.Write(s1 + " ");
                     }                    
                     Console.WriteLine("\n");
                 }
@@ -268,12 +268,10 @@ namespace DevelopTool
             // byte order, which is little-endian on the targeted x86 Windows.
             UInt32 uid = UInt32.Parse(strPid);
             byte[] info = BitConverter.GetBytes(uid);
-            StringBuilder outInfor = new StringBuilder(32);
             const uint sha256_len = 32;
-            UInt32 id_val = (UInt32)uid;
             // The hash input is "pppppppp,mac,secret" in lowercase, with the id written as 8 hex
             // digits. For example, 3854 becomes "00000f0e".
-            String hs = Convert.ToString(id_val, 16);
+            String hs = Convert.ToString(uid, 16);
             hs=hs.PadLeft(8,'0');
             byte[] psect = util.string_to_hex(strSecret);
             byte[] mac = util.string_to_hex(strMac);
@@ -356,7 +354,7 @@ namespace DevelopTool
                         for (int i = 0; i < row.LastCellNum; i++)
                         {                            
                             string s1=(row.GetCell(i)).ToString();
-                            Console.Write(s1.ToString() + " ");
+                            Console.Write(s1 + " ");
                         }
                         
                         Console.WriteLine("\n");
@@ -586,22 +584,21 @@ namespace DevelopTool
                 for (int i = 0; i < 3; i++)
                 {
                     string s1 = (srcRow.GetCell(i)).ToString();
-                    Console.Write(s1.ToString() + " ");
+                    Console.Write(s1 + " ");
                 }
 
                 Console.WriteLine("\n");
 
-                Object obj;
                 IRow dstrow= dstSheet.CreateRow(j-startRowIndx);
                 ICell cell = dstrow.CreateCell(0);
 
-                obj = calc_en_data(
+                byte[] record = calc_en_data(
                     (srcRow.GetCell(pidIndex)).ToString(),
                     (srcRow.GetCell(psectIndex)).ToString(),
                     (srcRow.GetCell(macIndex)).ToString(), val);
 
                 StringBuilder outInfor = new StringBuilder();
-                foreach (Byte val1 in (byte[])obj)
+                foreach (Byte val1 in record)
                 {
                     // Lowercase two-digit hex per byte, so a 44-byte record becomes 88
                     // characters.
@@ -638,10 +635,8 @@ namespace DevelopTool
         {
             UInt32 uid= UInt32.Parse(p);
             byte[] info = BitConverter.GetBytes(uid);
-            StringBuilder outInfor = new StringBuilder(32);
             const uint sha256_len = 32;
-            UInt32 id_val = (UInt32)uid;
-            String hs = Convert.ToString(id_val, 16);
+            String hs = Convert.ToString(uid, 16);
             hs=hs.PadLeft(8,'0');
             byte[] psect = util.string_to_hex(s);
             byte[] mac = util.string_to_hex(m);
@@ -659,7 +654,7 @@ namespace DevelopTool
             byte[] hashVal = new byte[16];
             Array.Copy(ret, hashVal, 16);
 
-            byte[] resultVal = new byte[info.Length + mac.Length + psect.Length + hashVal.Length + 1+1];
+            byte[] resultVal = new byte[info.Length + mac.Length + psect.Length + hashVal.Length + productTypeLen + crcCheckLen];
             Array.Copy(info, 0, resultVal, 0, info.Length);
             Array.Copy(mac, 0, resultVal, info.Length, mac.Length);
             Array.Copy(psect, 0, resultVal, info.Length + mac.Length, psect.Length);
